@@ -182,7 +182,7 @@ namespace Johnnys_Skydiving_Lessons
                 Play_Draw();
             FadeScreen();
             if (Fade > 0)
-                spriteBatch.Draw(image_box, new Rectangle(0, 0, 1280, 720), new Color(0, 0, 0, (byte)Fade));
+                spriteBatch.Draw(image_box, new Rectangle(0, 0, 1280, 720), new Color(0, 0, 0, (int)Fade));
             spriteBatch.End();
             base.Draw(gameTime);
         }
@@ -765,7 +765,7 @@ namespace Johnnys_Skydiving_Lessons
                             if (Lesson3_Counter > 60)
                                 spriteBatch.Draw(image_lesson3, new Vector2(640 - image_lesson3.Width / 2, 475 - image_lesson3.Height / 2), Color.White);
                             else
-                                spriteBatch.Draw(image_lesson3, new Vector2(640 - image_lesson3.Width / 2, 475 - image_lesson3.Height / 2), new Color(255, 255, 255, (byte)MathHelper.Lerp(0, 255, Lesson3_Counter / 60)));
+                                spriteBatch.Draw(image_lesson3, new Vector2(640 - image_lesson3.Width / 2, 475 - image_lesson3.Height / 2), new Color(255, 255, 255, (int)MathHelper.Lerp(0, 255, Lesson3_Counter / 60)));
                         }
                     }
                 }
@@ -785,7 +785,7 @@ namespace Johnnys_Skydiving_Lessons
                             if (Lesson3_Counter > 60)
                                 spriteBatch.DrawString(Font, "GO!", new Vector2(640, 475), Color.Black, 0f, new Vector2(Font.MeasureString("GO!").X / 2, 0), 1.0f, SpriteEffects.None, 0.0f);
                             else
-                                spriteBatch.DrawString(Font, "GO!", new Vector2(640, 475), new Color(0, 0, 0, (byte)MathHelper.Lerp(0, 255, Lesson3_Counter / 60)), 0f, new Vector2(Font.MeasureString("GO!").X / 2, 0), 1.0f, SpriteEffects.None, 0.0f);
+                                spriteBatch.DrawString(Font, "GO!", new Vector2(640, 475), new Color(0, 0, 0, (int)MathHelper.Lerp(0, 255, Lesson3_Counter / 60)), 0f, new Vector2(Font.MeasureString("GO!").X / 2, 0), 1.0f, SpriteEffects.None, 0.0f);
                         }
                     }
                 }
@@ -867,11 +867,11 @@ namespace Johnnys_Skydiving_Lessons
             for (int i = 0; i < Line.Length; i++)
             {
                 if (Jump_Counter > 0)
-                    spriteBatch.Draw(image_line, Line[i].Position, null, new Color(255,255,255,(byte)MathHelper.Lerp(128,0,Jump_Counter / Jump_Counter_Max)), 0, new Vector2(image_line.Width / 2, image_line.Height / 2), Line[i].Scale, SpriteEffects.None, 0.0f);
+                    spriteBatch.Draw(image_line, Line[i].Position, null, new Color(255,255,255,(int)MathHelper.Lerp(128,0,Jump_Counter / Jump_Counter_Max)), 0, new Vector2(image_line.Width / 2, image_line.Height / 2), Line[i].Scale, SpriteEffects.None, 0.0f);
                 else
                 {
                     if (Caught && Caught_Counter == 0 && Parachute_Open > 0)
-                        spriteBatch.Draw(image_line, Line[i].Position, null, new Color(255, 255, 255, (byte)MathHelper.Lerp(0, 128, Parachute_Open / Parachute_Open_Max)), 0, new Vector2(image_line.Width / 2, image_line.Height / 2), Line[i].Scale, SpriteEffects.None, 0.0f);
+                        spriteBatch.Draw(image_line, Line[i].Position, null, new Color(255, 255, 255, (int)MathHelper.Lerp(0, 128, Parachute_Open / Parachute_Open_Max)), 0, new Vector2(image_line.Width / 2, image_line.Height / 2), Line[i].Scale, SpriteEffects.None, 0.0f);
                     else
                         spriteBatch.Draw(image_line, Line[i].Position, null, new Color(255, 255, 255, 128), 0, new Vector2(image_line.Width / 2, image_line.Height / 2), Line[i].Scale, SpriteEffects.None, 0.0f);
                 }

@@ -1,0 +1,10 @@
+namespace Johnnys_Skydiving_Lessons
+{
+    enum state
+    {
+        Load,
+        Title,
+        Upsell,
+        Play
+    }
+}
