@@ -158,6 +158,9 @@ namespace Johnnys_Skydiving_Lessons.Tests
                 Assert.False(run.Get<Cue>("Plane").IsPaused);
                 Assert.True(run.Get<Cue>("Plane").IsPlaying);
                 Assert.True(run.Get<Vector2>("Plane_Position").X < plane_x);
+                run.Until(() => run.Get<float>("Flyby_Counter") <= 0, 3000, "the backpack to pass");
+                run.Press(VirtualGamePad.Start);
+                Assert.True(run.Get<bool>("Paused"));
             });
         }
 
@@ -193,6 +196,30 @@ namespace Johnnys_Skydiving_Lessons.Tests
                 Assert.False(Guide.IsVisible);
                 Assert.False(run.Get<error>("Error").Show);
                 Assert.True(run.Get<bool>("Paused"));
+            });
+        }
+
+        [Fact]
+        public void A_controller_lost_while_the_guide_is_open_as_the_backpack_passes_is_shown_once_the_guide_closes()
+        {
+            Game_Run.Play(run =>
+            {
+                run.To_Level();
+                run.Until(() => run.Get<float>("Catch_Counter") == 0 && run.Get<float>("Flyby_Counter") < run.Get<float>("Flyby_Counter_Max"), 3000, "the backpack");
+                // the player opens the guide, which doesn't pause the game while the backpack passes
+                Guide.BeginShowMessageBox(PlayerIndex.One, "GUIDE", "", new List<string>() { "Ok" }, 0, MessageBoxIcon.Alert, null, null);
+                run.Pad.Unplug();
+                run.Frame(5);
+                Assert.True(run.Get<error>("Error").Show);
+                Assert.DoesNotContain("CONTROLLER 1 DISCONNECTED", run.Output.ToString());
+                run.Pad.Plug();
+                run.Frame(5);
+                run.Press(VirtualGamePad.A);
+                Assert.Contains("CONTROLLER 1 DISCONNECTED", run.Output.ToString());
+                Assert.True(Guide.IsVisible);
+                run.Press(VirtualGamePad.A);
+                Assert.False(Guide.IsVisible);
+                Assert.False(run.Get<error>("Error").Show);
             });
         }
     }

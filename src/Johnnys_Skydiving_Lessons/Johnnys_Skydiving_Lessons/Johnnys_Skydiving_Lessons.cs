@@ -520,7 +520,7 @@ namespace Johnnys_Skydiving_Lessons
                         if (Catch_Counter == 0)
                         {
                             if (Flyby_Counter > 0)
-                                Flyby_Counter--;
+                                Flyby_Counter = MathHelper.Max(Flyby_Counter - 1, 0);
                             if (!Caught)
                                 Backpack_Position.Y = MathHelper.Lerp(-(image_backpack.Width / 2), 720 + image_backpack.Width / 2, Flyby_Counter / Flyby_Counter_Max);
                             if (Vector2.Distance(Backpack_Position, Johnny_Position) < image_johnny.Width / 2 + image_backpack.Width / 2)
@@ -963,7 +963,7 @@ namespace Johnnys_Skydiving_Lessons
                         Error.Buttons, 0, MessageBoxIcon.Alert, null, null);
                     Error.Requested = false;
                 }
-                if (Error.Result.IsCompleted)
+                if (!Error.Requested && Error.Result.IsCompleted)
                 {
                     Guide.EndShowMessageBox(Error.Result);
                     Error.Show = false;
