@@ -182,7 +182,7 @@ namespace Johnnys_Skydiving_Lessons
                 Play_Draw();
             FadeScreen();
             if (Fade > 0)
-                spriteBatch.Draw(image_box, new Rectangle(0, 0, 1280, 720), new Color(0, 0, 0, (int)Fade));
+                spriteBatch.Draw(image_box, new Rectangle(0, 0, 1280, 720), new Color(0, 0, 0, Fade));
             spriteBatch.End();
             base.Draw(gameTime);
         }
