@@ -590,7 +590,7 @@ namespace Johnnys_Skydiving_Lessons
                                 Hand_Right_Target_Position = Johnny_Position + new Vector2(50, 0);
                             }
                         }
-                        if (Johnny_Position.X + Control.ThumbSticks.Left.X * 10 > 64 + image_johnny.Width / 2 && Johnny_Position.X + Control.ThumbSticks.Left.X * 10 < 1216 - image_johnny.Width / 2 && !((Caught || Death_Counter <= 0) && (!Caught || Safe_Counter <= 0)))
+                        if (Johnny_Position.X + Control.ThumbSticks.Left.X * 10 > 64 + image_johnny.Width / 2 && Johnny_Position.X + Control.ThumbSticks.Left.X * 10 < 1216 - image_johnny.Width / 2 && (!Caught && Death_Counter > 0 || Caught && Safe_Counter > 0))
                         {
                             Johnny_Position.X += Control.ThumbSticks.Left.X * 10;
                             if (Caught)
