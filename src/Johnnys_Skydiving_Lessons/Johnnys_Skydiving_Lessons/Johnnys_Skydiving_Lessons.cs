@@ -824,12 +824,12 @@ namespace Johnnys_Skydiving_Lessons
             {
                 if(Shrapnel[i].Position.Y < 720 - image_ground.Height + 25 || Shrapnel[i].Direction.Y < 0) 
                 {
-                    Shrapnel[i].Position = Shrapnel[i].Position + Shrapnel[i].Direction;
-                    Shrapnel[i].Direction = Shrapnel[i].Direction + new Vector2(0, 0.25f);
+                    Shrapnel[i].Position += Shrapnel[i].Direction;
+                    Shrapnel[i].Direction += new Vector2(0, 0.25f);
                     if (Shrapnel[i].Direction.X > 0)
-                        Shrapnel[i].Rotation = Shrapnel[i].Rotation + Shrapnel[i].Rot_Speed;
+                        Shrapnel[i].Rotation += Shrapnel[i].Rot_Speed;
                     else
-                        Shrapnel[i].Rotation = Shrapnel[i].Rotation - Shrapnel[i].Rot_Speed;
+                        Shrapnel[i].Rotation -= Shrapnel[i].Rot_Speed;
                 }
             }
         }
