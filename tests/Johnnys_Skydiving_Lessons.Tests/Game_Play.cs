@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Johnnys_Skydiving_Lessons.Tests
 {
-    public class Jobs
+    public class Game_Play
     {
         [Fact]
         public void Start_loads_and_shows_the_title_with_its_music()
